@@ -355,6 +355,7 @@ namespace CellViewDiff {
 
             // For Excel Synchronize
             this._excelWindow = excelWindow;
+            _excelWindow.Excel.SheetSelectionChange += Excel_SheetSelectionChange;
             FitMode = true;
 
             FitFormWithExcel();
@@ -377,6 +378,7 @@ namespace CellViewDiff {
 
         public void Finish()
         {
+            _excelWindow.Excel.SheetSelectionChange -= Excel_SheetSelectionChange;
             this.Visible = false;
 
             diffMode = true;
