@@ -9,7 +9,8 @@ namespace CellViewDiff {
     /// アドインの開始と終了（Excel が読み込むときと外すときに呼ぶ）
     /// </summary>
     public class Connect {
-        private MainForm mainForm;
+        private ExcelWindow excelWindow;
+        internal MainForm mainForm;
 
         public void OnConnection(Excel.Application application)
         {
@@ -20,16 +21,29 @@ namespace CellViewDiff {
             appender.ActivateOptions();
             BasicConfigurator.Configure(appender);
 
-            ExcelWindow excelWindow = new ExcelWindow(application);
-            if (Properties.Settings.Default.Enable) {
-                mainForm = new MainForm(excelWindow);
-                mainForm.Show();
+            excelWindow = new ExcelWindow(application);
+            Enable = Properties.Settings.Default.Enable;
+        }
+
+        /// <summary>
+        /// 入り切りのスイッチ: MainForm を開くか閉じる
+        /// </summary>
+        public bool Enable {
+            get { return Properties.Settings.Default.Enable; }
+            set {
+                Properties.Settings.Default.Enable = value;
+                bool open = mainForm != null && !mainForm.IsDisposed;
+                if (value && !open) {
+                    excelWindow.MainForm = mainForm = new MainForm(excelWindow);
+                    mainForm.Show();
+                } else if (!value && open) mainForm.Finish();
             }
         }
 
         public void OnDisconnection()
         {
             if (mainForm != null && !mainForm.IsDisposed) mainForm.Finish();
+            excelWindow.Dispose();
             Properties.Settings.Default.Save();
         }
     }

@@ -17,6 +17,21 @@ namespace CellViewDiff {
             ignoreMoveEvent = false;
         }
 
+        // Mono は表示するとき、WM の枠に入る前の位置 (0, 0) で Move を起こすことがあるため、その前の位置に戻す
+        private Point shownAt;
+
+        protected override void OnMove(EventArgs e)
+        {
+            if (!Location.IsEmpty || shownAt.IsEmpty) {
+                shownAt = Location;
+                base.OnMove(e);
+                return;
+            }
+            ignoreMoveEvent = true;
+            Location = shownAt;
+            ignoreMoveEvent = false;
+        }
+
         /// <summary>
         /// Excel の選択が変わったイベント: 二つのセルなら比べ、一つなら表示する（列・行全体は見ない）
         /// </summary>

@@ -16,16 +16,18 @@ namespace CellViewDiff.Tests {
 
         public Host()
         {
-            Properties.Settings.Default.Reset();
+            Properties.Settings.Default.Enable = true;
             string csv = Path.GetTempFileName();
             File.WriteAllText(csv, "one,one\n\"two\nlines\",\"two\nline\"\n");
             Excel = new Excel.Application(csv);
             Excel.Window.Show();
+            Excel.Window.Activate();
+            for (int i = 0; i < 50 && Form.ActiveForm != Excel.Window; ++i) Pump();
             AddIn.OnConnection(Excel);
             Pump();
         }
 
-        public MainForm Viewer => System.Windows.Forms.Application.OpenForms.OfType<MainForm>().SingleOrDefault();
+        public MainForm Viewer => AddIn.mainForm == null || AddIn.mainForm.IsDisposed ? null : AddIn.mainForm;
 
         public T Find<T>(string name) where T : Control => (T)Viewer.Controls.Find(name, true).Single();
 
