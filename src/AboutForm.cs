@@ -1,5 +1,6 @@
 namespace CellViewDiff {
     using System;
+    using System.ComponentModel;
     using System.Diagnostics;
     using System.Drawing;
     using System.Windows.Forms;
@@ -29,7 +30,14 @@ namespace CellViewDiff {
         {
             var link = new LinkLabel { Text = text, Location = new Point(56, top), AutoSize = true };
             link.Links[0].LinkData = target;
-            link.LinkClicked += (sender, e) => Process.Start((string)e.Link.LinkData);
+            link.LinkClicked += (sender, e) => {
+                try {
+                    Process.Start(target);
+                } catch (Win32Exception) {
+                    // 開くプログラムがなければ、リンク先を見せる
+                    MessageBox.Show(target, text);
+                }
+            };
             return link;
         }
     }
