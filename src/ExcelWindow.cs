@@ -11,7 +11,6 @@ namespace CellViewDiff {
     public class ExcelWindow : IDisposable {
         private static readonly float pixelsPerPoint = Graphics.FromHwnd(IntPtr.Zero).DpiX / 72f;
         private readonly List<Form> ignoreForms = new List<Form>();
-
         private readonly Timer timer = new Timer { Interval = 100, Enabled = true };
         private Rectangle lastRect;
 
@@ -46,8 +45,9 @@ namespace CellViewDiff {
         private void follow()
         {
             if (MainForm == null || MainForm.IsDisposed) return;
-            if (WinRect != lastRect) {
-                lastRect = WinRect;
+            Rectangle rect = WinRect;
+            if (rect != lastRect) {
+                lastRect = rect;
                 MainForm.FitFormWithExcel();
             }
             Form active = Form.ActiveForm;
