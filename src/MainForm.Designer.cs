@@ -448,7 +448,7 @@ namespace CellViewDiff {
 
                 // Excelのセル単位で繰り返し
                 for (; rangeCount >= cntAddress; ++cntAddress) {
-                    if (cntAddress >= 10) return null;
+                    if (cntAddress > 10) return null;
                     Excel.Range function = (j == 1) ? target.Areas[j].Item[cntAddress] : target.Areas[j].Item[cntAddress - (rangeCount - target.Areas[j].Count)];
                     if (function.Text as string != null && !String.IsNullOrEmpty(function.Text)) return function;
                 }
