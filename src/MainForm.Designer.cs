@@ -449,8 +449,8 @@ namespace CellViewDiff {
                 // Excelのセル単位で繰り返し
                 for (; rangeCount >= cntAddress; ++cntAddress) {
                     if (cntAddress > 10) return null;
-                    Excel.Range function = (j == 1) ? target.Areas[j].Item[cntAddress] : target.Areas[j].Item[cntAddress - (rangeCount - target.Areas[j].Count)];
-                    if (function.Text as string != null && !String.IsNullOrEmpty(function.Text)) return function;
+                    Excel.Range cell = (j == 1) ? target.Areas[j].Item[cntAddress] : target.Areas[j].Item[cntAddress - (rangeCount - target.Areas[j].Count)];
+                    if (cell.Text as string != null && !String.IsNullOrEmpty(cell.Text)) return cell;
                 }
             }
             return null;
@@ -477,8 +477,8 @@ namespace CellViewDiff {
                 // Excelのセル単位で繰り返し
                 for (; rangeCount < cntAddress; --cntAddress) {
                     if (cntAddress <= target.Count - 10) return null;
-                    Excel.Range function = (j == 1) ? target.Areas[j].Item[cntAddress] : target.Areas[(j)].Item[cntAddress - rangeCount];
-                    if (function.Text as string != null && !String.IsNullOrEmpty(function.Text)) return function;
+                    Excel.Range cell = (j == 1) ? target.Areas[j].Item[cntAddress] : target.Areas[j].Item[cntAddress - rangeCount];
+                    if (cell.Text as string != null && !String.IsNullOrEmpty(cell.Text)) return cell;
                 }
             }
             return null;
