@@ -537,10 +537,10 @@ namespace CellViewDiff {
 
         private void menuOpacity_Click(object sender, EventArgs e)
         {
-            OpacityForm form2 = new OpacityForm(this);
-            _excelWindow.AddIgnoreForm(form2);
-            form2.Location = new System.Drawing.Point(this.Location.X + menuOpacity.Size.Width, this.Location.Y);
-            form2.Show();
+            OpacityForm opacityForm = new OpacityForm(this);
+            _excelWindow.AddIgnoreForm(opacityForm);
+            opacityForm.Location = new System.Drawing.Point(this.Location.X + menuOpacity.Size.Width, this.Location.Y);
+            opacityForm.Show();
         }
 
         private Range range1, range2;
